@@ -63,11 +63,8 @@ namespace RekoCard
         /// <summary>
         /// Instantiates a new card deck object of large size
         /// </summary>
-        public Deck(bool includeJoker)
+        public Deck(bool includeJoker) : this(DeckSize.largeDeck, includeJoker)
         {
-            this.includeJoker = includeJoker;
-            createDeck(DeckSize.largeDeck);
-            this.size = DeckSize.largeDeck;
         }
 
         /// <summary>

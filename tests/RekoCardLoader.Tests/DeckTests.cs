@@ -40,10 +40,14 @@ namespace RekoCard.Tests
         }
 
         [Fact]
-        public void DeckOfSizeOnlyTakesJokersFromTheSize()
+        public void DeckOfSizeOrFlagAlone()
         {
             Assert.Equal(52, new Deck().ListOfCards.Length);
             Assert.False(new Deck().IncludeJoker);
+            Assert.Equal(52, new Deck(false).ListOfCards.Length);
+            Deck large = new Deck(true);
+            Assert.Equal(Deck.DeckSize.largeDeckJoker, large.Size);
+            Assert.Equal(2, large.ListOfCards.Count(card => card.cardIsJoker()));
             Deck jokers = new Deck(Deck.DeckSize.smallDeckJoker);
             Assert.True(jokers.IncludeJoker);
             Assert.Equal(2, jokers.ListOfCards.Count(card => card.cardIsJoker()));
