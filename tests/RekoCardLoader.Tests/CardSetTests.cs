@@ -61,21 +61,16 @@ namespace RekoCard.Tests
             header.Rh_CardsCnt = 57;
             header.Rh_CardSize = 18;
             header.Rh_BodySize = 18 * 57;
-            string path = Path.GetTempFileName();
-            try
+            RekoLoader loader = RekoFiles.Load(new byte[0], path =>
             {
                 new RekoSaver(path, header, images);
-                RekoLoader loader = new RekoLoader(path);
-
                 Assert.Equal(22 + 18 * 57, new FileInfo(path).Length);
-                Assert.Equal(57, loader.CardCount);
-                Assert.Equal(18u * 57, loader.PcHeader.Rh_BodySize);
-                RekoFiles.AssertPixels(loader.CardsImage, 2, 3, (card, x, y) => images[card].GetPixel(x, y));
-            }
-            finally
-            {
-                File.Delete(path);
-            }
+                return new RekoLoader(path);
+            });
+
+            Assert.Equal(57, loader.CardCount);
+            Assert.Equal(18u * 57, loader.PcHeader.Rh_BodySize);
+            RekoFiles.AssertPixels(loader.CardsImage, 2, 3, (card, x, y) => images[card].GetPixel(x, y));
         }
     }
 }
