@@ -207,7 +207,7 @@ namespace RekoCard
         {
             pcRekoHeader = header;
             cardsImage = images;
-            FileStream fileStream = File.OpenWrite(fileName);
+            FileStream fileStream = File.Create(fileName);
             BinaryWriter writer = new BinaryWriter(fileStream);
             for (int i = 0; i < 6; i++)
             {

@@ -61,7 +61,7 @@ namespace RekoCard.Tests
             header.Rh_CardsCnt = 57;
             header.Rh_CardSize = 18;
             header.Rh_BodySize = 18 * 57;
-            RekoLoader loader = RekoFiles.Load(new byte[0], path =>
+            RekoLoader loader = RekoFiles.Load(new byte[2000], path =>
             {
                 new RekoSaver(path, header, images);
                 Assert.Equal(22 + 18 * 57, new FileInfo(path).Length);

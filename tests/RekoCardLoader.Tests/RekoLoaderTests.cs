@@ -38,18 +38,22 @@ namespace RekoCard.Tests
             Assert.Equal(new[] { loader.CardsImage[55], loader.CardsImage[56], loader.CardsImage[57], loader.CardsImage[58] }, loader.Extra);
         }
 
-        [Fact]
-        public void HamModifyCodesChangeThePixelBefore()
+        [Theory]
+        [InlineData(8)]
+        [InlineData(6)]
+        public void HamModifyCodesChangeThePixelBefore(int depth)
         {
-            Color[] palette = new Color[64];
+            int hold = depth - 2, shift = 10 - depth;
+            Color[] palette = new Color[1 << hold];
             palette[5] = Color.FromArgb(40, 80, 120);
             palette[6] = Color.FromArgb(200, 100, 50);
-            int[] row = { 5, 0x40 | 10, 0x80 | 20, 0xc0 | 63, 6 };
-            RekoLoader loader = RekoFiles.Load(RekoFiles.Amiga(8, 88, 1, 0x800, 59, palette, (card, x, y) => x < row.Length ? row[x] : 0));
+            int[] row = { 5, 1 << hold | 10, 2 << hold | 11, 3 << hold | 15, 6 };
+            RekoLoader loader = RekoFiles.Load(RekoFiles.Amiga(depth, 88, 1, 0x800, 59, palette, (card, x, y) => x < row.Length ? row[x] : 0));
 
             Color[] expected =
             {
-                palette[5], Color.FromArgb(40, 80, 40), Color.FromArgb(80, 80, 40), Color.FromArgb(80, 252, 40), palette[6], Color.FromArgb(0, 0, 0)
+                palette[5], Color.FromArgb(40, 80, 10 << shift), Color.FromArgb(11 << shift, 80, 10 << shift),
+                Color.FromArgb(11 << shift, 15 << shift, 10 << shift), palette[6], Color.FromArgb(0, 0, 0)
             };
             for (int x = 0; x < expected.Length; x++)
             {

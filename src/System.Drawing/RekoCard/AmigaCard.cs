@@ -99,7 +99,7 @@ namespace RekoCard
 								continue;
 							}
 							
-							ControlWord = (byte) (( colorData[x] & 0xc0) >>6 );
+							ControlWord = (byte) (( colorData[x] >> ( header.Rh_Depth - 2 ) ) & 3 );
 							switch ( ControlWord ) {
 								case 0:
 									cardData[dataIndex] = Pal[colorData[x] & baseBitmask];
@@ -109,13 +109,13 @@ namespace RekoCard
 									prevRGB = (uint) prevColor.ToArgb();
 									red   = (byte) ((prevRGB & 0x00ff0000)>>16);
 									green = (byte) ((prevRGB & 0x0000ff00)>> 8);
-									blue  = (byte) ( (colorData[x] & baseBitmask) << 2 );
+									blue  = (byte) ( (colorData[x] & baseBitmask) << ( 10 - header.Rh_Depth ) );
 									cardData[dataIndex] = Color.FromArgb( 255, red,  green,  blue);
 									break;
 								case 2:
 									prevColor = cardData[dataIndex - 1];
 									prevRGB = (uint) prevColor.ToArgb();
-									red   = (byte) ( (colorData[x] & baseBitmask) << 2 );
+									red   = (byte) ( (colorData[x] & baseBitmask) << ( 10 - header.Rh_Depth ) );
 									green = (byte) ((prevRGB & 0x0000ff00)>> 8);
 									blue  = (byte) ( prevRGB  & 0x000000ff );
 									cardData[dataIndex] = Color.FromArgb( 255, red,  green,  blue);
@@ -124,7 +124,7 @@ namespace RekoCard
 									prevColor = cardData[dataIndex - 1];
 									prevRGB = (uint) prevColor.ToArgb();
 									red   = (byte) ((prevRGB & 0x00ff0000)>>16);
-									green = (byte) ( (colorData[x] & baseBitmask) << 2 );
+									green = (byte) ( (colorData[x] & baseBitmask) << ( 10 - header.Rh_Depth ) );
 									blue  = (byte) ( prevRGB  & 0x000000ff );
 									cardData[dataIndex] = Color.FromArgb( 255, red,  green,  blue);
 									break;
