@@ -43,17 +43,17 @@ namespace RekoCard.Tests
         [InlineData(6)]
         public void HamModifyCodesChangeThePixelBefore(int depth)
         {
-            int hold = depth - 2, shift = 10 - depth;
+            int hold = depth - 2, shift = 10 - depth, top = (1 << hold) - 1;
             Color[] palette = new Color[1 << hold];
             palette[5] = Color.FromArgb(40, 80, 120);
             palette[6] = Color.FromArgb(200, 100, 50);
-            int[] row = { 5, 1 << hold | 10, 2 << hold | 11, 3 << hold | 15, 6 };
+            int[] row = { 5, 1 << hold | 10, 2 << hold | 11, 3 << hold | top, 6 };
             RekoLoader loader = RekoFiles.Load(RekoFiles.Amiga(depth, 88, 1, 0x800, 59, palette, (card, x, y) => x < row.Length ? row[x] : 0));
 
             Color[] expected =
             {
                 palette[5], Color.FromArgb(40, 80, 10 << shift), Color.FromArgb(11 << shift, 80, 10 << shift),
-                Color.FromArgb(11 << shift, 15 << shift, 10 << shift), palette[6], Color.FromArgb(0, 0, 0)
+                Color.FromArgb(11 << shift, top << shift, 10 << shift), palette[6], Color.FromArgb(0, 0, 0)
             };
             for (int x = 0; x < expected.Length; x++)
             {
