@@ -22,14 +22,8 @@ namespace RekoCard
 			
 			cardImages = new Bitmap[header.Rh_CardsCnt];
 			
-			bool HAM = false;
-			
 			// test for HAM mode
-			if ( ( header.Rh_ModeID & 0x00000800 ) != 0 ) {
-				HAM = true;
-			} else {
-				HAM = false;
-			}
+			bool HAM = ( header.Rh_ModeID & 0x00000800 ) != 0;
 			
 			int colors = 2;
 			if ( HAM ) {
@@ -52,19 +46,19 @@ namespace RekoCard
 				throw new EndOfStreamException();
 			}
 			
-			int fibsValueCnt = 0;
+			int cardsDataIndex = 0;
 			byte[] cardsData = new byte[cardsSize];
 			
 			for (int c = 0; c < header.Rh_CardsCnt; c++) {
-				for (int i = 0; i < (int)header.Rh_CardSize; i++) {
-					cardsData[fibsValueCnt] = inData.ReadByte();
-					fibsValueCnt ++;
+				for (int i = 0; i < header.Rh_CardSize; i++) {
+					cardsData[cardsDataIndex] = inData.ReadByte();
+					cardsDataIndex ++;
 				}
 			}
 			
 			Color[] cardData = new Color[header.Rh_Width * header.Rh_Height];
 			
-			byte[] colorData = new byte[11 * header.Rh_Depth];
+			byte[] colorData;
 			byte[] newColorData = new byte[11 * header.Rh_Depth];
 			
 			int index = 0;
@@ -153,7 +147,7 @@ namespace RekoCard
 		
 		private byte[] spreadByte(byte[] inData, int depth)
 		{
-			byte[] bitMap = new byte[] { 0x80, 0x40, 0x20, 0x10, 0x8, 0x4, 0x2, 0x1 };
+			byte[] bitMask = new byte[] { 0x80, 0x40, 0x20, 0x10, 0x8, 0x4, 0x2, 0x1 };
 			
 			byte[] outData = new byte[88];
 			byte newByte = 0;
@@ -163,7 +157,7 @@ namespace RekoCard
 			// unpack all bytes into one long linear bit array
 			for (int i = 0; i < inData.Length ; i ++) {
 				for (int j = 0; j < 8 ; j ++) {
-					bits[dataCnt] = ((inData[i] & bitMap[j]) > 0) ? true : false;
+					bits[dataCnt] = (inData[i] & bitMask[j]) > 0;
 					dataCnt ++;
 				}
 			}
@@ -172,7 +166,6 @@ namespace RekoCard
 			dataCnt = 0;
 			for (int i = 0; i < depth ; i ++) {
 				for (int j = 0; j < 88 ; j ++) {
-					newByte = 0;
 					newByte = (byte) ( (bits[dataCnt])? 1 : 0);
 					dataCnt ++;
 					outData[j] = (byte)( outData[j] | (newByte <<i) );
