@@ -165,13 +165,12 @@ namespace RekoCard
         /// <param name="sFileName">Path to picturefile</param>
         private void createCardImages(string sFileName)
         {
-            // Creat an new SReko File
+            // Open the REKO file
             FileStream file = File.OpenRead(sFileName);
             // Create file reader
             BinaryReader reader = new BinaryReader(file);
 
             //Read in filetype
-            rekoType = new byte[4];
             rekoType = reader.ReadBytes(4);
 
             if (bytesToString(rekoType).Equals("REKO"))
@@ -181,7 +180,6 @@ namespace RekoCard
                 reader.Read(headerRekoAmiga, 0, 18);
                 AmigaHeader = new AmigaRekoHeader(headerRekoAmiga);
 
-                cardsImage = new Image[AmigaHeader.Rh_CardsCnt];
                 cardCount = AmigaHeader.Rh_CardsCnt;
 
                 AmigaCard amigaCard = new AmigaCard(reader, AmigaHeader);
@@ -504,9 +502,8 @@ namespace RekoCard
         /// <param name="inData">Data to convert</param>
         public string bytesToString(byte[] inData)
         {
-            Byte[] bytes = inData;
             ASCIIEncoding ascii = new ASCIIEncoding();
-            return ascii.GetString(bytes); 
+            return ascii.GetString(inData);
         }
 
         /// <summary>

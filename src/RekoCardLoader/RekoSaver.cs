@@ -24,7 +24,6 @@ namespace RekoCard
         /// </summary>
         public PCRekoHeader()
         {
-            rh_ID = new byte[6];
             rh_ID = StringToByte("PCREKO");
             rh_ID2 = new byte[2];
             rh_ID2[0] = 0;
@@ -45,7 +44,6 @@ namespace RekoCard
         /// <param name="inData"></param>
         public PCRekoHeader(byte[] inData)
         {
-            rh_ID = new byte[6];
             rh_ID = StringToByte("PCREKO");
             rh_ID2 = new byte[2];
             rh_ID2[0] = inData[2];

@@ -16,7 +16,6 @@ namespace RekoCard
 		
 		public AmigaRekoHeader(byte[] inData)
 		{
-			rh_ID = new byte[4];
 			rh_ID = StringToByte("REKO");
 			rh_BodySize = SwapUnsignedInt( BitConverter.ToUInt32(inData, 0) );
 			rh_CardSize = SwapUnsignedInt( BitConverter.ToUInt32(inData, 4) );
