@@ -1,4 +1,3 @@
-using System.Drawing;
 using System;
 
 namespace RekoCard
@@ -178,14 +177,14 @@ namespace RekoCard
         /// <param name="numOfShuffle">number of shuffle rounds</param>
         public void shuffleDeck(int numOfShuffle)
         {
-            Random randIndex1 = new Random();
+            Random random = new Random();
             int rIndex1, rIndex2;
-            Card card = new Card();
+            Card card;
 
             for (int j = 0; j < listOfCards.Length*numOfShuffle; j++)
             {
-                rIndex1 = randIndex1.Next(listOfCards.Length);
-                rIndex2 = randIndex1.Next(listOfCards.Length);
+                rIndex1 = random.Next(listOfCards.Length);
+                rIndex2 = random.Next(listOfCards.Length);
                 if (rIndex1 != rIndex2)
                 {
                     card = listOfCards[rIndex1];
