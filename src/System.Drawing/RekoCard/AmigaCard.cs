@@ -64,7 +64,7 @@ namespace RekoCard
 			int index = 0;
 			int dataIndex = 0;
 			byte ControlWord = 0;
-			Color prevColor = new Color();
+			Color prevColor;
 			byte baseBitmask = 0;
 			uint prevRGB = 0;
 			byte red = 0;

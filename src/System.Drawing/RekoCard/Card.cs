@@ -202,9 +202,8 @@ namespace RekoCard
 		
 		public bool cardFollowsNextCard(Card card)
 		{
-			bool result;
+			bool result = false;
 			
-			result = false;
 			if(card.cardName == Name.joker)
 				result = true;
 			if(cardName == Name.joker)
