@@ -74,6 +74,8 @@ namespace RekoCard
 			for (int b = 0; b < (header.Rh_Depth-2) ; b ++) {
 				baseBitmask = (byte) ( baseBitmask | ( 1 << b ) );
 			}
+			// HAM values fill the top bits of an 8-bit colour channel
+			int hamShift = 10 - header.Rh_Depth;
 			
 			for (int card = 0; card < header.Rh_CardsCnt; card++) {
 				dataIndex = 0;
@@ -103,13 +105,13 @@ namespace RekoCard
 									prevRGB = (uint) prevColor.ToArgb();
 									red   = (byte) ((prevRGB & 0x00ff0000)>>16);
 									green = (byte) ((prevRGB & 0x0000ff00)>> 8);
-									blue  = (byte) ( (colorData[x] & baseBitmask) << ( 10 - header.Rh_Depth ) );
+									blue  = (byte) ( (colorData[x] & baseBitmask) << hamShift );
 									cardData[dataIndex] = Color.FromArgb( 255, red,  green,  blue);
 									break;
 								case 2:
 									prevColor = cardData[dataIndex - 1];
 									prevRGB = (uint) prevColor.ToArgb();
-									red   = (byte) ( (colorData[x] & baseBitmask) << ( 10 - header.Rh_Depth ) );
+									red   = (byte) ( (colorData[x] & baseBitmask) << hamShift );
 									green = (byte) ((prevRGB & 0x0000ff00)>> 8);
 									blue  = (byte) ( prevRGB  & 0x000000ff );
 									cardData[dataIndex] = Color.FromArgb( 255, red,  green,  blue);
@@ -118,7 +120,7 @@ namespace RekoCard
 									prevColor = cardData[dataIndex - 1];
 									prevRGB = (uint) prevColor.ToArgb();
 									red   = (byte) ((prevRGB & 0x00ff0000)>>16);
-									green = (byte) ( (colorData[x] & baseBitmask) << ( 10 - header.Rh_Depth ) );
+									green = (byte) ( (colorData[x] & baseBitmask) << hamShift );
 									blue  = (byte) ( prevRGB  & 0x000000ff );
 									cardData[dataIndex] = Color.FromArgb( 255, red,  green,  blue);
 									break;
