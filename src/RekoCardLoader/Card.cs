@@ -227,10 +227,7 @@ namespace RekoCard
 		
 		public bool cardIsJoker()
 		{
-			if(CardSuite == Suite.joker && cardValue == 0)
-				return true;
-			else 
-				return false;
+			return CardSuite == Suite.joker && cardValue == 0;
 		}
 		
 		public string nameToString(Name name)
@@ -289,12 +286,12 @@ namespace RekoCard
 		
 		public int nameToInt(Name name)
 		{
-			return ((int) name);
+			return (int) name;
 		}
 		
 		public int suiteToInt(Suite suite)
 		{
-			return ((int) suite);
+			return (int) suite;
 		}
 		
 	}//of class Card
