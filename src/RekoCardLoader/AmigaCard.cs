@@ -76,6 +76,8 @@ namespace RekoCard
 			}
 			// HAM values fill the top bits of an 8-bit colour channel
 			int hamShift = 10 - header.Rh_Depth;
+			// the two HAM control bits sit just above the value bits
+			int controlShift = header.Rh_Depth - 2;
 			
 			for (int card = 0; card < header.Rh_CardsCnt; card++) {
 				dataIndex = 0;
@@ -95,7 +97,7 @@ namespace RekoCard
 								continue;
 							}
 							
-							ControlWord = (byte) (( colorData[x] >> ( header.Rh_Depth - 2 ) ) & 3 );
+							ControlWord = (byte) (( colorData[x] >> controlShift ) & 3 );
 							switch ( ControlWord ) {
 								case 0:
 									cardData[dataIndex] = Pal[colorData[x] & baseBitmask];
